@@ -393,6 +393,7 @@ public class Path{
 		// shape.
 		min = newMin;
 		max = newMax;
+		size = max-min;
 		
 	}
 	
