@@ -63,9 +63,9 @@ public class MouseTracker : MonoBehaviour {
 		
 		void OnMouseDown () {
 			
-			// Drawing starts only on the creation screen, so clicks during find never create a
-			// path.
-			if (currScreen == Screen.creation){ 
+			// Drawing starts only on the creation screen while input is unlocked, so clicks during
+			// find or a pan never create a path.
+			if (currScreen == Screen.creation && !isUserDisabled){ 
 				isRecording = true;
 				drawSFX.Play();
 				path = new Path();

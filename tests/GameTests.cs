@@ -93,6 +93,8 @@ public class GameTests {
 		pathFollower creature = Assert.Single(Program.creatures());
 		Assert.Equal(3, creature.path.length());
 		Assert.InRange(Program.tracker.cam.transform.position.x, 1, 16);
+		// A press during the pan draws nothing either.
+		run("press 800 450");
 		run("wait 10");
 		Assert.Equal(new Vector3(0, 0, -10), Program.tracker.cam.transform.position);
 		Assert.Equal(0, dots());
