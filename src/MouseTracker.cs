@@ -58,7 +58,7 @@ public class MouseTracker : MonoBehaviour {
 			currScreen = switchToScreen = Screen.creation;
 			// Camera at x=17 shows the creation screen; x=0 shows the find screen, matching the
 			// pan endpoints in Update.
-			cam.transform.position = new Vector4(17,0,-10);
+			cam.transform.position = new Vector3(17,0,-10);
 		}
 		
 		void OnMouseDown () {

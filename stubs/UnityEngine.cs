@@ -58,16 +58,11 @@ public struct Vector4 {
 	public float z;
 	public float w;
 
-	public Vector4(float x, float y, float z) : this(x, y, z, 0){
-	}
 	public Vector4(float x, float y, float z, float w){
 		this.x = x;
 		this.y = y;
 		this.z = z;
 		this.w = w;
-	}
-	public static implicit operator Vector3(Vector4 v){
-		return new Vector3(v.x, v.y, v.z);
 	}
 }
 
