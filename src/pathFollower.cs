@@ -35,19 +35,19 @@ public class pathFollower : MonoBehaviour {
 			scaled = true;
 			float width = 16f;
 			float height = 9f;
-			Vector3 topLeftScreen = new Vector3(-width / 2, -height / 2, 0);
-			Vector3 botRightScreen = new Vector3(width / 2, height / 2, 0);
+			Vector3 bottomLeftScreen = new Vector3(-width / 2, -height / 2, 0);
+			Vector3 topRightScreen = new Vector3(width / 2, height / 2, 0);
 			float scale = Random.Range (0.5f, 1.3f);
 			Vector2 newSize = new Vector2(path.size.x * scale, path.size.y * scale);
 
-			float maxLeft = botRightScreen.x - newSize.x/2;
-			float maxUp = botRightScreen.y - newSize.y/2;
-			float minRight = topLeftScreen.x + + newSize.x/2;
-			float minDown = topLeftScreen.y + newSize.y/2;
+			float maxX = topRightScreen.x - newSize.x/2;
+			float maxY = topRightScreen.y - newSize.y/2;
+			float minX = bottomLeftScreen.x + newSize.x/2;
+			float minY = bottomLeftScreen.y + newSize.y/2;
 
 			// For a path 4 wide at scale 1, x is picked between -6 and 6, so the whole path stays
 			// inside the area.
-			Vector3 newCenter = new Vector3(Random.Range(minRight, maxLeft), Random.Range (minDown, maxUp), 0);
+			Vector3 newCenter = new Vector3(Random.Range(minX, maxX), Random.Range (minY, maxY), 0);
 			path.translateAndScale(newCenter - path.center, new Vector3(scale, scale, 1));
 			renderer.enabled = true;
 		}
