@@ -371,10 +371,8 @@ public class Path{
 		if (oldDim.y != 0){
 			maxflairy = newDim.y/oldDim.y;  
 		}
-		float scale = 1;
-		
 		// Uses the smaller factor so the shape keeps its aspect ratio and fits inside the new box.
-		scale = Mathf.Min(maxflairx, maxflairy);
+		float scale = Mathf.Min(maxflairx, maxflairy);
 		
 		Vector3 s = new Vector3(scale,scale, 1);
 		
